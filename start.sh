@@ -32,6 +32,8 @@ http {
         listen 127.0.0.1:$PORT;
         root $SITE;
         location = / { return 302 /User/Content/IRelease.aspx; }
+        # IIS finds pages whatever their case; MyContent.aspx redirects to Myproduct.aspx
+        rewrite ^/User/Content/Myproduct\.aspx\$ /User/Content/MyProduct.aspx last;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;

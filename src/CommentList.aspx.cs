@@ -67,8 +67,8 @@ public class User_Content_CommentList : System.Web.UI.Page
         DataTable otherDataT = new DataTable();
         otherDataT = bcomment.SeachComment_ByIDTitle(itemID, title);
         Label1.Text = otherDataT.Rows.Count.ToString();
-        Label2.Text = bcomment.GetComment_CountIDTitlePK(m_ItemID, m_Title, true).ToString();
-        Label3.Text = bcomment.GetComment_CountIDTitlePK(m_ItemID, m_Title, false).ToString();
+        Label2.Text = bcomment.GetComment_CountIDTitlePK(itemID, title, true).ToString();
+        Label3.Text = bcomment.GetComment_CountIDTitlePK(itemID, title, false).ToString();
         if (otherDataT != null)
         {
             Bind(otherDataT);
@@ -234,6 +234,7 @@ public class User_Content_CommentList : System.Web.UI.Page
                 Response.ContentType = "application/octet-stream";
                 Response.AddHeader("Content-Disposition", "attachment;filename=" + fileName);
                 Response.TransmitFile(savePath);
+                Response.End();
             }
 
         }

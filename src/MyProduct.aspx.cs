@@ -68,6 +68,10 @@ public partial class User_Content_MyProduct : System.Web.UI.Page
             RepNodeBind();
 
         }
+        else
+        {
+            NodeID = DataConverter.CLng(HiddenField1.Value);
+        }
     }
     private void GetNodePreate(int prentid)
     {

@@ -11,7 +11,6 @@
     <asp:GridView ID="Egv" runat="server" AutoGenerateColumns="false" DataKeyNames="FavoriteID" OnRowCommand="Lnk_Click">
         <Columns>
             <asp:TemplateField HeaderText="选择"><ItemTemplate><asp:CheckBox ID="chkSel" runat="server" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField HeaderText="图片"><ItemTemplate><%# getproimg(Eval("Thumb").ToString()) %></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="标题"><ItemTemplate><a href="/Content.aspx?ItemID=<%# Eval("InfoID") %>" target="_blank"><%# Eval("Title") %></a></ItemTemplate></asp:TemplateField>
             <asp:BoundField HeaderText="收藏时间" DataField="FavoriteTime" />
             <asp:TemplateField HeaderText="操作"><ItemTemplate>

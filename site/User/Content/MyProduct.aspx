@@ -12,7 +12,7 @@
        </asp:DropDownList>
        <asp:TextBox ID="TxtSearchTitle" runat="server" /> <asp:Button ID="Btn_Search" runat="server" Text="搜索" OnClick="Btn_Search_Click" /></p>
     <asp:GridView ID="Egv" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" AllowPaging="true" PageSize="20" EmptyDataText="没有任何商品"
-        OnRowCommand="Lnk_Click" OnRowDataBound="Egv_RowDataBound" OnPageIndexChanging="Egv_PageIndexChanging">
+        OnRowCommand="Lnk_Click" OnPageIndexChanging="Egv_PageIndexChanging">
         <Columns>
             <asp:TemplateField HeaderText="选择"><ItemTemplate><asp:CheckBox ID="chkSel" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:BoundField HeaderText="ID" DataField="ID" />

@@ -9,12 +9,12 @@ namespace EvreTix.BLL
     public class B_Article
     {
         /// <summary>
-        /// 会员的竞标，c 为所竞标的内容
+        /// 会员的竞标，c 为所竞标的内容，CreateTime 为竞标时间
         /// </summary>
         /// <param name="strWhere">附加条件（以 and 开头）及排序</param>
         public DataTable GetAll(int userId, string strWhere)
         {
-            return SqlHelper.ExecuteTable("SELECT m.CommentID, m.GeneralID, c.Title, m.Status, m.CommentTime, c.CreateTime FROM ZL_Comment m"
+            return SqlHelper.ExecuteTable("SELECT m.CommentID, m.GeneralID, c.Title, m.Status, m.CommentTime, m.CommentTime AS CreateTime FROM ZL_Comment m"
                 + " JOIN ZL_CommonModel c ON c.GeneralID=m.GeneralID WHERE m.UserID=@p0 " + strWhere, userId);
         }
 

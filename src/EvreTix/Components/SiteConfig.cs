@@ -5,7 +5,7 @@ using EvreTix.Common;
 namespace EvreTix.Components
 {
     /// <summary>
-    /// 站点设置，保存在数据目录的 SiteConfig.config；没有时读站点 App_Data 下的默认设置
+    /// 站点设置，保存在数据目录的 SiteConfig.config；没有时读站点 App_Data 下的默认设置 SiteConfig.default.config
     /// </summary>
     public class SiteConfig
     {
@@ -27,7 +27,7 @@ namespace EvreTix.Components
             string file = Path.Combine(SqlHelper.DataDir, "SiteConfig.config");
             if (!File.Exists(file))
             {
-                file = Path.Combine(SqlHelper.AppDataDir, "SiteConfig.config");
+                file = Path.Combine(SqlHelper.AppDataDir, "SiteConfig.default.config");
             }
             lock (FileLock)
             {
