@@ -198,11 +198,11 @@ public partial class User_Content_Release : System.Web.UI.Page
             }
         }
 
-        double sum = 0;//总点数
         DataTable dt = bll.GetModelFieldList(ModelID).Tables[0];
 
         for (int j = 0; j < row; j++)
         {
+            double sum = 0;//本行点数
             string tags = "";
             M_CommonData cdinfo = new M_CommonData();
 
