@@ -21,6 +21,7 @@ namespace EvreTix.Tests
         private readonly string dataDir;
         private int nextUser;
         public readonly string BaseUrl;
+        public readonly string SiteDir;
 
         public SiteFixture()
         {
@@ -29,6 +30,7 @@ namespace EvreTix.Tests
             {
                 root = Path.GetDirectoryName(root);
             }
+            SiteDir = Path.Combine(root, "site");
             dataDir = Path.Combine(Path.GetTempPath(), "evretix-test-" + Guid.NewGuid().ToString("N"));
             int port = FreePort();
             BaseUrl = "http://127.0.0.1:" + port;
