@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Serves the member centre on http://127.0.0.1:$PORT/ : nginx in front of Mono's fastcgi-mono-server4.
-# Builds first when the code changed; the database is created on first use when missing. Ctrl-C stops both.
+# Builds first when the code changed, creates the database when missing, prints the URL once the site answers. Ctrl-C stops both.
 #   PORT          the site's port (default 8080); the FastCGI server takes FCGI_PORT (default PORT+1)
 #   EVRETIX_DATA  folder of the database and settings (default site/App_Data)
 set -euo pipefail
@@ -57,5 +57,10 @@ fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" 
 pids+=($!)
 nginx -c "$RUN/nginx.conf" -g 'daemon off;' &
 pids+=($!)
+# the first request starts the application, which creates the database when missing
+until curl -sf -o /dev/null "http://127.0.0.1:$PORT/User/Login.aspx"; do
+    kill -0 "${pids[@]}" 2>/dev/null || exit 1
+    sleep 0.5
+done
 echo "EvreTix member centre: http://127.0.0.1:$PORT/  (Ctrl-C stops it)"
 wait -n

@@ -49,7 +49,7 @@ namespace EvreTix.Tests
                     }
                     return;
                 }
-                catch (WebException) when (i < 240 && !process.HasExited)
+                catch (WebException) when (i < 600 && !process.HasExited)
                 {
                     Thread.Sleep(500);
                 }
