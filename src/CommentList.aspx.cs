@@ -241,7 +241,7 @@ public class User_Content_CommentList : System.Web.UI.Page
     }
     protected void DropDownList1_SelectedIndexChanged(object sender, EventArgs e)
     {
-        Response.Redirect("?Currentpage=" + DropDownList1.SelectedValue + "&ID=" + ViewState["m_ItemID"]);
+        Response.Redirect("CommentList.aspx?Currentpage=" + DropDownList1.SelectedValue + "&ID=" + ViewState["m_ItemID"]);
     }
 
     //如果中标则显示图片

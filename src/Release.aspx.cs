@@ -120,6 +120,10 @@ public partial class User_Content_Release : System.Web.UI.Page
         {
             row = 20;
         }
+        if (Page.IsPostBack)
+        {
+            row = DataConverter.CLng(HiddenField1.Value);//页面上的行数
+        }
         string html = @"<tbody><tr style="" padding-top: 1px;""><th class=""checkbox""><div>NO.</div></th>";
         IList<M_ModelField> nlist = bll.GetIslotsizeField(ModelID);
         HiddenField4.Value = nlist.Count.ToString();

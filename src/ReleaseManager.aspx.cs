@@ -66,6 +66,11 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
             }
             RepNodeBind();//加载初始值
         }
+        else
+        {
+            UserInfo = buser.GetLogin();
+            NodeID = DataConverter.CLng(HiddenField1.Value);
+        }
         GetNodePreate(NodeID);
     }
     #endregion
@@ -240,10 +245,10 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
         {
             Nextpage.Enabled = true;
         }
-        Toppage.Text = "<a href=?Currentpage=0&ID=" + ViewState["m_ItemID"] + ">首页</a>";
-        Nextpage.Text = "<a href=?Currentpage=" + prepage.ToString() + "&ID=" + ViewState["m_ItemID"] + ">上一页</a>";
-        Downpage.Text = "<a href=?Currentpage=" + nextpage.ToString() + "&ID=" + ViewState["m_ItemID"] + ">下一页</a>";
-        Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&ID=" + ViewState["m_ItemID"] + ">尾页</a>";
+        Toppage.Text = "<a href=?Currentpage=0&NodeID=" + NodeID + ">首页</a>";
+        Nextpage.Text = "<a href=?Currentpage=" + prepage.ToString() + "&NodeID=" + NodeID + ">上一页</a>";
+        Downpage.Text = "<a href=?Currentpage=" + nextpage.ToString() + "&NodeID=" + NodeID + ">下一页</a>";
+        Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&NodeID=" + NodeID + ">尾页</a>";
         Nowpage.Text = currpage.ToString();
         PageSize.Text = allpagenum.ToString();
         pagess.Text = objPds1.PageSize.ToString();

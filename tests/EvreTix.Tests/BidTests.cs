@@ -1,5 +1,6 @@
 using System.Data;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace EvreTix.Tests
@@ -65,6 +66,22 @@ namespace EvreTix.Tests
             DataRow bider = site.Query("SELECT * FROM ZL_Bider WHERE GeneralID=@p0", item).Rows[0];
             Assert.Equal(1L, bider["Type"]);
             Assert.Equal(bidder.UserID.ToString(), bider["CID"]);
+        }
+
+        [Fact]
+        public void CommentListPageDropDownShowsThatPage()
+        {
+            Browser owner = site.NewMember();
+            int bidder = site.NewMember().UserID;
+            int item = site.AddItem(2, "多页竞标", owner.UserName);
+            for (int i = 0; i < 23; i++)
+            {
+                site.AddBid(item, bidder, "多页竞标", true);
+            }
+            Page page = owner.Post(owner.Get("/User/Content/CommentList.aspx?ID=" + item), "DropDownList1", "2", "__EVENTTARGET", "DropDownList1");
+            Assert.Equal("/User/Content/CommentList.aspx?Currentpage=2&ID=" + item, page.Url.PathAndQuery);
+            Assert.Contains("第 2/2 页", page.Text);
+            Assert.Equal(3, Regex.Matches(page.Text, "我支持").Count);
         }
 
         [Fact]

@@ -108,6 +108,10 @@ namespace EvreTix.Tests
             Page refused = browser.Post(browser.Get("/User/Content/Release.aspx?ModelID=1&NodeID=2&row=2"), "txt_1_Title", "无作者", "Button1", "批量添加");
             Assert.Contains("作者不能为空!请检查管理员是否给出添加权限！", refused.Text);
             Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM ZL_CommonModel WHERE Title='无作者'"));
+
+            //a row added in the browser raises HiddenField1, and that row is read too
+            browser.Post(browser.Get("/User/Content/Release.aspx?ModelID=1&NodeID=2&row=1"), "HiddenField1", "2", "txt_1_Title", "加的行", "txt_1_Author", "丁", "Button1", "批量添加");
+            Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM ZL_CommonModel WHERE Title='加的行'"));
         }
 
         [Fact]
@@ -141,6 +145,18 @@ namespace EvreTix.Tests
             Assert.Equal(2L, site.Scalar("SELECT COUNT(*) FROM ZL_Log WHERE UserName=@p0 AND Category='Content'", browser.UserName));
 
             Assert.Equal("/User/Content/Myproduct.aspx?NodeID=4", browser.Get("/User/Content/MyContent.aspx?NodeID=4").Url.PathAndQuery);
+        }
+
+        [Fact]
+        public void MyContentChecksTheDeleteRightOnThePagesNode()
+        {
+            Browser browser = site.NewGroupMember(0, true, true);
+            site.Query("UPDATE ZL_Permission SET [Delete]=0 WHERE NodeID=2 AND GroupID=(SELECT GroupID FROM ZL_User WHERE UserID=@p0)", browser.UserID);
+            int item = site.AddItem(2, "不能删", browser.UserName);
+            Page page = browser.Get("/User/Content/MyContent.aspx?NodeID=2");
+            Assert.Contains("您的权限不能在此节点删除内容!", browser.Post(page, "Egv$ctl02$BtnDel", "删除").Text);
+            Assert.Contains("您的权限不能在此节点删除内容!", browser.Post(page, "Egv$ctl02$chkSel", "on", "btnDeleteAll", "批量删除").Text);
+            Assert.Equal(0L, site.Scalar("SELECT Status FROM ZL_CommonModel WHERE GeneralID=@p0", item));
         }
     }
 }

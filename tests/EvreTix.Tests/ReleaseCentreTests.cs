@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace EvreTix.Tests
@@ -49,6 +50,31 @@ namespace EvreTix.Tests
             Assert.DoesNotContain("我的稿件", page.Text);
             Assert.Equal(-2L, site.Scalar("SELECT Status FROM ZL_CommonModel WHERE GeneralID=@p0", mine));
             Assert.Equal("DelData", site.Scalar("SELECT Category FROM ZL_Log WHERE PostString=@p0 AND UserName=@p1", "ID:" + mine, browser.UserName));
+        }
+
+        [Fact]
+        public void ManagerChecksTheDeleteRightOnThePagesNode()
+        {
+            Browser browser = site.NewGroupMember(0, true, true);
+            site.Query("UPDATE ZL_Permission SET [Delete]=0 WHERE NodeID=2 AND GroupID=(SELECT GroupID FROM ZL_User WHERE UserID=@p0)", browser.UserID);
+            int item = site.AddItem(2, "不能删", browser.UserName);
+            Page page = browser.Post(browser.Get("/User/Content/ReleaseManager.aspx?NodeID=2"), "Egv$ctl02$BtnDel", "删除");
+            Assert.Contains("您的权限不能在此节点删除内容!", page.Text);
+            Assert.Equal(0L, site.Scalar("SELECT Status FROM ZL_CommonModel WHERE GeneralID=@p0", item));
+        }
+
+        [Fact]
+        public void ManagerPageLinksKeepTheNode()
+        {
+            Browser browser = site.NewMember();
+            for (int i = 1; i <= 23; i++)
+            {
+                site.AddItem(2, "分页" + i, browser.UserName);
+            }
+            Page first = browser.Get("/User/Content/ReleaseManager.aspx?NodeID=2");
+            Page second = browser.Get(new Uri(first.Url, Regex.Match(first.Html, "<a href=([^>]*)>下一页</a>").Groups[1].Value).PathAndQuery);
+            Assert.Contains("第 2/2 页", second.Text);
+            Assert.Equal(3, Regex.Matches(second.Html, ">分页\\d+<").Count);
         }
 
         [Fact]

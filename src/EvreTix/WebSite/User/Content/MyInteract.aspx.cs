@@ -108,6 +108,11 @@ namespace EvreTix.WebSite.User.Content
                 }
                 RepNodeBind();
             }
+            else
+            {
+                UserInfo = buser.GetLogin();
+                NodeID = DataConverter.CLng(HiddenField1.Value);
+            }
             GetNodePreate(NodeID);
         }
         private void GetNodePreate(int prentid)
