@@ -177,7 +177,7 @@ public partial class User_ManagePub : System.Web.UI.Page
         string pubid = "0";
         if (Request.QueryString["pubID"] != null)
         {
-            pubid = Request.QueryString["pubID"];
+            pubid = HttpUtility.UrlEncode(Request.QueryString["pubID"]);
         }
         int currpage = 0;
         if (Request.Form["DropDownList1"] != null)

@@ -45,8 +45,8 @@ public partial class User_Content_MyCommentList : System.Web.UI.Page
         //当前页
         int requestedPage;
 
-        if (Request.Form["DropDownList1"] != null)
-            requestedPage = Convert.ToInt32(Request.Form["DropDownList1"]);
+        if (Request.Form["DropDownList2"] != null)
+            requestedPage = Convert.ToInt32(Request.Form["DropDownList2"]);
         else
             requestedPage = Convert.ToInt32(Request.QueryString["CurrentPage"]);
         int currentPage = requestedPage;

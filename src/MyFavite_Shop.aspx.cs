@@ -87,6 +87,11 @@ public class User_Content_MyFavite_Shop : System.Web.UI.Page
 
         }
 
+        if (ViewState["page"] != null)
+        {
+            pageNo = DataConverter.CLng(ViewState["page"]);
+            ViewState.Remove("page");
+        }
         currentpage = pageNo;
         if (currentpage <= 0)
             currentpage = 1;
@@ -116,11 +121,11 @@ public class User_Content_MyFavite_Shop : System.Web.UI.Page
 
             ObjPds.DataSource = dt_Content.DefaultView;
             ObjPds.AllowPaging = true;
-            if (Request.QueryString["txtPage"] != null && Request.QueryString["txtPage"] != "")
+            if (DataConverter.CLng(Request.QueryString["txtPage"]) > 0)
             {
                 ObjPds.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
             }
-            if (Request.Form["txtPage"] != null && Request.Form["txtPage"] != "")
+            if (DataConverter.CLng(Request.Form["txtPage"]) > 0)
             {
                 ObjPds.PageSize = DataConverter.CLng(Request.Form["txtPage"]);
             }

@@ -204,7 +204,7 @@ public partial class User_Content_MyProduct : System.Web.UI.Page
     {
 
         NodeID = DataConverter.CLng(HiddenField1.Value);
-        flag = Request.Form["HiddenField2"];
+        flag = HiddenField2.Value;
         string loginName = buser.GetLogin().UserName;
         int type = DataConverter.CLng(Request.Form["DropDownList1"]);
         string KeyWord = Request.Form["TxtSearchTitle"];

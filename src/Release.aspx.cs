@@ -215,7 +215,7 @@ public partial class User_Content_Release : System.Web.UI.Page
             mtable.Columns.Add(new DataColumn("FieldType", typeof(string)));
             mtable.Columns.Add(new DataColumn("FieldValue", typeof(string)));
 
-            if ((this.Page.Request.Form["txt_" + j + "_Title"].ToString() != "") && (this.Page.Request.Form["txt_" + j + "_Title"].ToString() != null))
+            if ((this.Page.Request.Form["txt_" + j + "_Title"] != null) && (this.Page.Request.Form["txt_" + j + "_Title"].ToString() != ""))
             {
                 //---------是否能为空的判断区域
                 try

@@ -35,10 +35,10 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
     #region Load事件
     protected void Page_Load(object sender, EventArgs e)
     {
+        title = Request.QueryString["title"] != null ? Request.QueryString["title"].ToString() : "";
+        type = Request.QueryString["dType"] != null ? Convert.ToInt32(Request.QueryString["dType"]) : 0;
         if (!Page.IsPostBack)
         {
-            title = Request.QueryString["title"] != null ? Request.QueryString["title"].ToString() : "";
-            type = Request.QueryString["dType"] != null ? Convert.ToInt32(Request.QueryString["dType"]) : 0;
             buser.CheckIsLogin();
             UserInfo = buser.GetLogin();
             if (string.IsNullOrEmpty(Request.QueryString["NodeID"]))

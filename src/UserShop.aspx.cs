@@ -57,6 +57,11 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
         {
             Currentpage = System.Convert.ToInt32(Request.QueryString["CurrentPage"]);
         }
+        if (ViewState["page"] != null)
+        {
+            Currentpage = DataConverter.CLng(ViewState["page"]);
+            ViewState.Remove("page");
+        }
         CurrentPage = Currentpage;
         if (CurrentPage <= 0)
         {
@@ -85,11 +90,11 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
             cont.Visible = true;
             pdsdg.DataSource = dt.DefaultView;
             pdsdg.AllowPaging = true;
-            if (Request.QueryString["txtPage"] != null && Request.QueryString["txtPage"] != "")
+            if (DataConverter.CLng(Request.QueryString["txtPage"]) > 0)
             {
                 pdsdg.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
             }
-            if (Request.Form["txtPage"] != null && Request.Form["txtPage"] != "")
+            if (DataConverter.CLng(Request.Form["txtPage"]) > 0)
             {
                 pdsdg.PageSize = DataConverter.CLng(Request.Form["txtPage"]);
             }

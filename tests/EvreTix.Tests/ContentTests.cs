@@ -84,6 +84,13 @@ namespace EvreTix.Tests
             Assert.Contains("向国内新闻节点添加", limited.Get("/User/Content/AddContent.aspx?ModelID=1&NodeID=2").Text);
             site.AddItem(2, "今天第一条", limited.UserName);
             Assert.Contains("您所在的用户组限制了您每天最多只能发布1条信息！", limited.Get("/User/Content/AddContent.aspx?ModelID=1&NodeID=2").Text);
+
+            //the node's rights are checked again on submit
+            Browser moved = site.NewMember();
+            form = moved.Get("/User/Content/AddContent.aspx?ModelID=1&NodeID=2");
+            site.Query("UPDATE ZL_User SET GroupID=2 WHERE UserID=@p0", moved.UserID);
+            Assert.Contains("很抱歉！您没有权限在该栏目下发布信息！", moved.Post(form, "txtTitle", "换组以后", "txt_Author", "甲", "EBtnSubmit", "添加").Text);
+            Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM ZL_CommonModel WHERE Inputer=@p0", moved.UserName));
         }
 
         [Fact]

@@ -48,6 +48,9 @@ namespace EvreTix.Tests
             Assert.Contains("收藏文章乙", paged.Text);
             Assert.DoesNotContain("收藏商品", paged.Text);
             Assert.Contains("<a href=?Currentpage=3&type=0&NodeID=0&txtPage=1>下一页</a>", paged.Html);
+            //a page size below one keeps the default; a new page size starts again at page 1
+            Assert.Contains("收藏商品", browser.Post(page, "txtPage", "0").Text);
+            Assert.Contains("第 1/2 页", browser.Post(browser.Get(url + "?txtPage=1&CurrentPage=3"), "txtPage", "2").Text);
 
             Page found = browser.Post(page, "TxtSearchTitle", "商品", "Button1", "搜索");
             Assert.Contains("收藏商品", found.Text);

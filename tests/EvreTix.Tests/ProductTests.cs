@@ -48,6 +48,12 @@ namespace EvreTix.Tests
             Assert.Contains("电脑", afterSingle.Text);
             Assert.Null(site.Scalar("SELECT ID FROM ZL_Commodities WHERE ID=@p0", phone));
             Assert.Equal(2L, site.Scalar("SELECT COUNT(*) FROM ZL_Log WHERE UserName=@p0 AND Category='user'", browser.UserName));
+
+            //type narrows the list to a model
+            site.Query("INSERT INTO ZL_Commodities (ModelID, Nodeid, Proname, UserName, AddTime) VALUES (3, 4, '别的模型', @p0, datetime('now', 'localtime'))", browser.UserName);
+            Page byType = browser.Get("/User/Content/MyProduct.aspx?NodeID=4&type=2");
+            Assert.Contains("电脑", byType.Text);
+            Assert.DoesNotContain("别的模型", byType.Text);
         }
 
         [Fact]

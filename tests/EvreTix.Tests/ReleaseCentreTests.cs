@@ -64,7 +64,7 @@ namespace EvreTix.Tests
         }
 
         [Fact]
-        public void ManagerPageLinksKeepTheNode()
+        public void ManagerPagingKeepsTheNodeAndTheTitle()
         {
             Browser browser = site.NewMember();
             for (int i = 1; i <= 23; i++)
@@ -75,6 +75,12 @@ namespace EvreTix.Tests
             Page second = browser.Get(new Uri(first.Url, Regex.Match(first.Html, "<a href=([^>]*)>下一页</a>").Groups[1].Value).PathAndQuery);
             Assert.Contains("第 2/2 页", second.Text);
             Assert.Equal(3, Regex.Matches(second.Html, ">分页\\d+<").Count);
+
+            site.AddItem(2, "别的标题", browser.UserName);
+            Page byTitle = browser.Get("/User/Content/ReleaseManager.aspx?NodeID=2&title=" + Uri.EscapeDataString("分页"));
+            Page pageTwo = browser.Post(byTitle, "DropDownList1", "2");
+            Assert.Contains("第 2/2 页", pageTwo.Text);
+            Assert.Equal(3, Regex.Matches(pageTwo.Html, ">分页\\d+<").Count);
         }
 
         [Fact]

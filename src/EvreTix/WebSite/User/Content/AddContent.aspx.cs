@@ -96,6 +96,11 @@ namespace EvreTix.WebSite.User.Content
                 string footstring = "</table>";
                 ModelHtml.Text = headstring + bfield.GetInputHtmlUser(ModelID, NodeID) + footstring;
             }
+            else
+            {
+                UserInfo = buser.GetLogin();
+                NodeID = DataConverter.CLng(HdnNode.Value);
+            }
             GetNodePreate(NodeID);
         }
 

@@ -62,6 +62,11 @@ namespace EvreTix.WebSite.User.Content
             {
                 page = Convert.ToInt32(Request.QueryString["CurrentPage"]);
             }
+            if (ViewState["page"] != null)
+            {
+                page = DataConverter.CLng(ViewState["page"]);
+                ViewState.Remove("page");
+            }
             CurrentPage = page;
             if (CurrentPage <= 0)
             {
@@ -87,11 +92,11 @@ namespace EvreTix.WebSite.User.Content
                 cont.Visible = true;
                 pds.DataSource = dt.DefaultView;
                 pds.AllowPaging = true;
-                if (Request.QueryString["txtPage"] != null && Request.QueryString["txtPage"] != "")
+                if (DataConverter.CLng(Request.QueryString["txtPage"]) > 0)
                 {
                     pds.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
                 }
-                if (Request.Form["txtPage"] != null && Request.Form["txtPage"] != "")
+                if (DataConverter.CLng(Request.Form["txtPage"]) > 0)
                 {
                     pds.PageSize = DataConverter.CLng(Request.Form["txtPage"]);
                 }
