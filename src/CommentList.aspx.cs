@@ -217,7 +217,6 @@ public class User_Content_CommentList : System.Web.UI.Page
         {
             return "<a href='" + SiteConfig.SiteInfo.SiteUrl + "/" + files + "' target='_blank' >附件下载</a>";
         }
-        string.IsNullOrEmpty(files);
         return "";
     }
     // 下载按钮
@@ -359,7 +358,6 @@ public class User_Content_CommentList : System.Web.UI.Page
                 model.CID = dt.Rows[0]["userID"].ToString();
                 model.WidID = model.CID;
             }
-            model.GeneralID = model.GeneralID;
             model.Check = 0;
 
             B_Content contentBll = new B_Content();
