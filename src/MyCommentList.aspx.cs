@@ -202,8 +202,8 @@ public partial class User_Content_MyCommentList : System.Web.UI.Page
     /// </summary>
     public string GetTitle(string id)
     {
-        int Nodeid = Convert.ToInt32(id);
-        return bll.GetTitle(Nodeid, "ZL_C_Article");
+        int generalID = Convert.ToInt32(id);
+        return bll.GetTitle(generalID, "ZL_C_Article");
     }
     public string getString(string paramName)
     {

@@ -246,8 +246,8 @@ public class User_Content_MyFavite_Shop : System.Web.UI.Page
             if (e.CommandName == "Del")
             {
 
-                string modelid = e.CommandArgument.ToString();
-                bfav.DelFavorite(DataConverter.CLng(modelid));
+                string favid = e.CommandArgument.ToString();
+                bfav.DelFavorite(DataConverter.CLng(favid));
                 RepNodeBind();
             }
         }

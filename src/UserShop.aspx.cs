@@ -48,21 +48,21 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
     private void RepNodeBind()
     {
         int CurrentPage;
-        int Currentpage = 0;
+        int requestedPage = 0;
         if (Request.Form["DropDownList1"] != null)
         {
-            Currentpage = System.Convert.ToInt32(Request.Form["DropDownList1"]);
+            requestedPage = System.Convert.ToInt32(Request.Form["DropDownList1"]);
         }
         else
         {
-            Currentpage = System.Convert.ToInt32(Request.QueryString["CurrentPage"]);
+            requestedPage = System.Convert.ToInt32(Request.QueryString["CurrentPage"]);
         }
         if (ViewState["page"] != null)
         {
-            Currentpage = DataConverter.CLng(ViewState["page"]);
+            requestedPage = DataConverter.CLng(ViewState["page"]);
             ViewState.Remove("page");
         }
-        CurrentPage = Currentpage;
+        CurrentPage = requestedPage;
         if (CurrentPage <= 0)
         {
             CurrentPage = 1;
@@ -107,16 +107,16 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
             Egv.DataSource = pdsdg;
             Egv.DataBind();
             Allnum.Text = dt.Rows.Count.ToString();
-            int Page = pdsdg.PageCount;
+            int pageCount = pdsdg.PageCount;
             int PrevPage;
             PrevPage = CurrentPage - 1;
             int NextPage;
             NextPage = CurrentPage + 1;
             int PageLast;
-            PageLast = Page;
-            if (Page <= CurrentPage)
+            PageLast = pageCount;
+            if (pageCount <= CurrentPage)
             {
-                NextPage = Page;
+                NextPage = pageCount;
                 Downpage.Enabled = false;
             }
             else
@@ -154,11 +154,11 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
             }
             Endpage.Text = "<a href=?Currentpage=" + PageLast.ToString() + "&type=" + type + "&NodeID=" + NodeID + "&txtPage=" + pdsdg.PageSize + ">尾页</a>";
             Nowpage.Text = CurrentPage.ToString();
-            PageSize.Text = Page.ToString();
+            PageSize.Text = pageCount.ToString();
             txtPage.Text = pdsdg.PageSize.ToString();
 
             DropDownList1.Items.Clear();
-            for (int i = 1; i <= Page; i++)
+            for (int i = 1; i <= pageCount; i++)
             {
                 this.DropDownList1.Items.Add(i.ToString());
             }

@@ -114,7 +114,7 @@ namespace EvreTix.WebSite.User.Content
                 int CurrentPageIndex = pds.CurrentPageIndex;
                 int Page_Pre = CurrentPage - 1;
                 int Page_Down = CurrentPage + 1;
-                int PageSize = PageCount;
+                int Page_End = PageCount;
                 if (PageCount <= CurrentPage)
                 {    //当当前页大于总页数时设置为最后一页
                     Page_Down = PageCount;
@@ -150,7 +150,7 @@ namespace EvreTix.WebSite.User.Content
                 {
                     Downpage.Text = "下一页";
                 }
-                Endpage.Text = "<a href=?Currentpage=" + PageSize.ToString() + "&type=" + type + "&NodeID=" + NodeID + "&txtPage=" + pds.PageSize + ">" + "尾页</a>";
+                Endpage.Text = "<a href=?Currentpage=" + Page_End.ToString() + "&type=" + type + "&NodeID=" + NodeID + "&txtPage=" + pds.PageSize + ">" + "尾页</a>";
                 this.Nowpage.Text = CurrentPage.ToString();
                 this.PageSize.Text = PageCount.ToString();
                 this.txtPage.Text = pds.PageSize.ToString();
