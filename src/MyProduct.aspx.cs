@@ -133,7 +133,7 @@ public partial class User_Content_MyProduct : System.Web.UI.Page
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(str);
             XmlNode node = xmlDoc.SelectSingleNode("//View");
-            string yun = xmlDoc.SelectSingleNode("//ViewGroup").InnerText;
+            string viewgroup = xmlDoc.SelectSingleNode("//ViewGroup").InnerText;
             string sungroup = xmlDoc.SelectSingleNode("//ViewSunGroup").InnerText;
             string input = xmlDoc.SelectSingleNode("//input").InnerText;
             string forum = xmlDoc.SelectSingleNode("//forum").InnerText;
@@ -144,9 +144,9 @@ public partial class User_Content_MyProduct : System.Web.UI.Page
                 case "allUser":
                     break;
                 case "moreUser":
-                    if (yun != null && yun != "")
+                    if (viewgroup != null && viewgroup != "")
                     {
-                        inputstr = "," + yun + ",";
+                        inputstr = "," + viewgroup + ",";
                         int userstatus = UserInfo.Status;
                         if (userstatus == 0)
                         {

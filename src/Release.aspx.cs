@@ -57,11 +57,11 @@ public partial class User_Content_Release : System.Web.UI.Page
     {
         if ((nodeinfo.Purview != null) && (nodeinfo.Purview != ""))
         {
-            string purview1 = nodeinfo.Purview;
-            purview1 = "<Purview>" + purview1 + "</Purview>";
+            string purview = nodeinfo.Purview;
+            purview = "<Purview>" + purview + "</Purview>";
             XmlDocument myXml = new XmlDocument();
-            myXml.LoadXml(purview1);
-            string purview = myXml.SelectSingleNode("//View").InnerText;
+            myXml.LoadXml(purview);
+            string view = myXml.SelectSingleNode("//View").InnerText;
             string ViewGroup = myXml.SelectSingleNode("//ViewGroup").InnerText;
             string ViewSonGroup = myXml.SelectSingleNode("//ViewSunGroup").InnerText;
             string input = myXml.SelectSingleNode("//input").InnerText;

@@ -90,24 +90,24 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
     {
         if ((nodeinfo.Purview != null) && (nodeinfo.Purview != ""))
         {
-            string Method = nodeinfo.Purview;
-            Method = "<Purview>" + Method + "</Purview>";
+            string purview = nodeinfo.Purview;
+            purview = "<Purview>" + purview + "</Purview>";
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            doc.LoadXml(Method);
+            doc.LoadXml(purview);
             string allowManage = doc.SelectSingleNode("//input").InnerText;
             if ((allowManage != null) && (allowManage != ""))
             {
-                string GroupID = "," + allowManage + ",";
+                string allowGroup = "," + allowManage + ",";
                 int Status = UserInfo.Status;
                 if (0 == Status)
                 {
-                    if ((GroupID.IndexOf("," + UserInfo.GroupID + ",") == -1) && (GroupID.IndexOf(",-1,") == -1))
+                    if ((allowGroup.IndexOf("," + UserInfo.GroupID + ",") == -1) && (allowGroup.IndexOf(",-1,") == -1))
                     {
                         function.WriteErrMsg("很抱歉！您没有权限在该栏目下发布信息！");
                         return;
                     }
                 }
-                else if (GroupID.IndexOf(",-2,") == -1)
+                else if (allowGroup.IndexOf(",-2,") == -1)
                 {
                     function.WriteErrMsg("很抱歉！您没有权限在该栏目下发布信息！");
                     return;
@@ -125,10 +125,10 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
     {
         if ((nodeinfo.Purview != null) && (nodeinfo.Purview != ""))
         {
-            string Method = nodeinfo.Purview;
-            Method = "<Purview>" + Method + "</Purview>";
+            string purview = nodeinfo.Purview;
+            purview = "<Purview>" + purview + "</Purview>";
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            doc.LoadXml(Method);
+            doc.LoadXml(purview);
             string View = doc.SelectSingleNode("//View").InnerText;
             string viewgroup = doc.SelectSingleNode("//ViewGroup").InnerText;
             string viewsungroup = doc.SelectSingleNode("//ViewSunGroup").InnerText;
@@ -141,17 +141,17 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
                 case "moreUser":
                     if ((viewgroup != null) && (viewgroup != ""))
                     {
-                        string GroupID = "," + viewgroup + ",";
+                        string allowGroup = "," + viewgroup + ",";
                         int Status = UserInfo.Status;
                         if (0 == Status)
                         {
-                            if ((GroupID.IndexOf("," + UserInfo.GroupID + ",") == -1) && (GroupID.IndexOf(",-1,") == -1))
+                            if ((allowGroup.IndexOf("," + UserInfo.GroupID + ",") == -1) && (allowGroup.IndexOf(",-1,") == -1))
                             {
                                 function.WriteErrMsg("很抱歉！您没有权限浏览该栏目下信息！");
                                 return;
                             }
                         }
-                        else if (GroupID.IndexOf(",-2,") == -1)
+                        else if (allowGroup.IndexOf(",-2,") == -1)
                         {
                             function.WriteErrMsg("很抱歉！您没有权限浏览该栏目下信息！");
                             return;
@@ -166,17 +166,17 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
                 case "onlyUser":
                     if ((viewsungroup != null) && (viewsungroup != ""))
                     {
-                        string GroupID = "," + viewsungroup + ",";
+                        string allowGroup = "," + viewsungroup + ",";
                         int Status = UserInfo.Status;
                         if (0 == Status)
                         {
-                            if ((GroupID.IndexOf("," + UserInfo.GroupID + ",") == -1) && (GroupID.IndexOf(",-1,") == -1))
+                            if ((allowGroup.IndexOf("," + UserInfo.GroupID + ",") == -1) && (allowGroup.IndexOf(",-1,") == -1))
                             {
                                 function.WriteErrMsg("很抱歉！您没有权限浏览该栏目下信息！");
                                 return;
                             }
                         }
-                        else if (GroupID.IndexOf(",-2,") == -1)
+                        else if (allowGroup.IndexOf(",-2,") == -1)
                         {
                             function.WriteErrMsg("很抱歉！您没有权限浏览该栏目下信息！");
                             return;
@@ -368,8 +368,8 @@ public partial class User_Content_ReleaseManager : System.Web.UI.Page
     }
     public string GetCteate(string IsCreate)
     {
-        int status = DataConverter.CLng(IsCreate);
-        if (status != 1)
+        int created = DataConverter.CLng(IsCreate);
+        if (created != 1)
         {
             return "<font color=red>×</font>";
         }

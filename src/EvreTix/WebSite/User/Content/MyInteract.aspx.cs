@@ -117,10 +117,10 @@ namespace EvreTix.WebSite.User.Content
         }
         private void GetNodePreate(int prentid)
         {
-            M_Node modelc = bNode.GetNodeXML(prentid);
-            GetMethod(modelc);
-            if (modelc.ParentID > 0)
-                GetNodePreate(modelc.ParentID);
+            M_Node nodeinfo = bNode.GetNodeXML(prentid);
+            GetMethod(nodeinfo);
+            if (nodeinfo.ParentID > 0)
+                GetNodePreate(nodeinfo.ParentID);
         }
 
         private void GetMethod(M_Node nodeinfo)
@@ -129,26 +129,26 @@ namespace EvreTix.WebSite.User.Content
 
             if (nodeinfo.Purview != null && nodeinfo.Purview != "")
             {
-                string summary1 = nodeinfo.Purview;
-                summary1 = "<Purview>" + summary1 + "</Purview>";
-                System.Xml.XmlDocument xmldoc2 = new System.Xml.XmlDocument();
-                xmldoc2.LoadXml(summary1);
-                string userid = xmldoc2.SelectSingleNode("//input").InnerText;
-                if (userid != null && userid != "")
+                string purview = nodeinfo.Purview;
+                purview = "<Purview>" + purview + "</Purview>";
+                System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
+                xmldoc.LoadXml(purview);
+                string input = xmldoc.SelectSingleNode("//input").InnerText;
+                if (input != null && input != "")
                 {
 
-                    string[] idlist = ("," + userid + ",").Split(',');
+                    string[] idlist = ("," + input + ",").Split(',');
 
                     if (UserInfo.Status == 0)
                     {
-                        if (("," + userid + ",").IndexOf("," + UserInfo.GroupID.ToString() + ",") == -1 && ("," + userid + ",").IndexOf(",-1,") == -1)
+                        if (("," + input + ",").IndexOf("," + UserInfo.GroupID.ToString() + ",") == -1 && ("," + input + ",").IndexOf(",-1,") == -1)
                         {
                             function.WriteErrMsg("很抱歉！您没有权限在该栏目下发布信息！");
                         }
                     }
                     else
                     {
-                        if (("," + userid + ",").IndexOf(",-2,") == -1)
+                        if (("," + input + ",").IndexOf(",-2,") == -1)
                         {
                             function.WriteErrMsg("很抱歉！您没有权限在该栏目下发布信息！");
                         }
@@ -168,15 +168,15 @@ namespace EvreTix.WebSite.User.Content
 
             if (nodeinfo.Purview != null && nodeinfo.Purview != "")
             {
-                string summary1 = nodeinfo.Purview;
-                summary1 = "<Purview>" + summary1 + "</Purview>";
-                System.Xml.XmlDocument xmldoc2 = new System.Xml.XmlDocument();
-                xmldoc2.LoadXml(summary1);
-                string View = xmldoc2.SelectSingleNode("//View").InnerText;
-                string ViewGroup = xmldoc2.SelectSingleNode("//ViewGroup").InnerText;
-                string ViewSunGroup = xmldoc2.SelectSingleNode("//ViewSunGroup").InnerText;
-                string userid = xmldoc2.SelectSingleNode("//input").InnerText;
-                string forum = xmldoc2.SelectSingleNode("//forum").InnerText;
+                string purview = nodeinfo.Purview;
+                purview = "<Purview>" + purview + "</Purview>";
+                System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
+                xmldoc.LoadXml(purview);
+                string View = xmldoc.SelectSingleNode("//View").InnerText;
+                string ViewGroup = xmldoc.SelectSingleNode("//ViewGroup").InnerText;
+                string ViewSunGroup = xmldoc.SelectSingleNode("//ViewSunGroup").InnerText;
+                string input = xmldoc.SelectSingleNode("//input").InnerText;
+                string forum = xmldoc.SelectSingleNode("//forum").InnerText;
 
                 switch (View)
                 {
