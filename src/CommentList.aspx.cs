@@ -64,8 +64,7 @@ public class User_Content_CommentList : System.Web.UI.Page
     {
         int itemID = Convert.ToInt32(HdnItemID.Value);
         string title = HdnTitle.Value;
-        DataTable otherDataT = new DataTable();
-        otherDataT = bcomment.SeachComment_ByIDTitle(itemID, title);
+        DataTable otherDataT = bcomment.SeachComment_ByIDTitle(itemID, title);
         Label1.Text = otherDataT.Rows.Count.ToString();
         Label2.Text = bcomment.GetComment_CountIDTitlePK(itemID, title, true).ToString();
         Label3.Text = bcomment.GetComment_CountIDTitlePK(itemID, title, false).ToString();
@@ -131,7 +130,7 @@ public class User_Content_CommentList : System.Web.UI.Page
         return strIDs;
     }
 
-    private void Bind(DataTable dd)
+    private void Bind(DataTable dt)
     {
         int currentPage;
         int requestPage;
@@ -145,7 +144,6 @@ public class User_Content_CommentList : System.Web.UI.Page
         }
         currentPage = requestPage;
         if (currentPage <= 0) currentPage = 1;
-        DataTable dt = dd;
         PagedDataSource objPds = new PagedDataSource();
         objPds.DataSource = dt.DefaultView;
         objPds.AllowPaging = true;

@@ -62,8 +62,7 @@ public class User_Content_MyFavite_Shop : System.Web.UI.Page
             ViewState["KeyWord"] = KeyWord;
 
             B_Permission bper = new B_Permission();
-            M_Permission mper;
-            mper = bper.Get_Node(NodeID, buser.GetLogin().GroupID);
+            M_Permission mper = bper.Get_Node(NodeID, buser.GetLogin().GroupID);
             if (mper.View == false)
             {
                 function.WriteSuccessMsg("您的权限不能浏览此节点内容");

@@ -29,10 +29,9 @@ public partial class User_Content_Release : System.Web.UI.Page
         HiddenField2.Value = Request.QueryString["ModelID"];
         HiddenField3.Value = Request.QueryString["NodeID"];
         GetPageTalbe();
-        M_UserInfo mu = buser.GetLogin();
-        UserInfo = mu;
+        UserInfo = buser.GetLogin();
         //会员组中允许添加权限
-        M_UserPromotions uinfo = ups.GetSelect(DataConverter.CLng(Request.QueryString["NodeID"]), mu.GroupID);
+        M_UserPromotions uinfo = ups.GetSelect(DataConverter.CLng(Request.QueryString["NodeID"]), UserInfo.GroupID);
         if (uinfo.pid != 0 && uinfo.addTo != 1)
         {
             function.WriteErrMsg("您所在会员组无添加权限！");
@@ -404,13 +403,12 @@ public partial class User_Content_Release : System.Web.UI.Page
                     int ChangeNodeID = DataConverter.CLng(HiddenField3.Value.ToString());
                     M_Node nodeinfo = bnode.GetNodeXML(ChangeNodeID);
 
-                    M_UserInfo uinfo = UserInfo;
                     int addpoint = DataConverter.CLng(nodeinfo.AddPoint);
                     double addmoney = DataConverter.CLng(nodeinfo.AddMoney);
-                    uinfo.UserPoint -= sum;
-                    uinfo.UserPoint -= addpoint;
-                    uinfo.Purse -= addmoney;
-                    buser.UpDateUser(uinfo);
+                    UserInfo.UserPoint -= sum;
+                    UserInfo.UserPoint -= addpoint;
+                    UserInfo.Purse -= addmoney;
+                    buser.UpDateUser(UserInfo);
 
                     //扣点数后，需重加载配置
                     SiteConfig sconfig = new SiteConfig();

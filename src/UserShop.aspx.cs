@@ -108,12 +108,9 @@ public partial class User_Content_MyFavite_UserShop : System.Web.UI.Page
             Egv.DataBind();
             Allnum.Text = dt.Rows.Count.ToString();
             int pageCount = pdsdg.PageCount;
-            int PrevPage;
-            PrevPage = CurrentPage - 1;
-            int NextPage;
-            NextPage = CurrentPage + 1;
-            int PageLast;
-            PageLast = pageCount;
+            int PrevPage = CurrentPage - 1;
+            int NextPage = CurrentPage + 1;
+            int PageLast = pageCount;
             if (pageCount <= CurrentPage)
             {
                 NextPage = pageCount;

@@ -351,8 +351,7 @@ namespace EvreTix.WebSite.User.Content
                 }
 
                 //写人内容表，并且关键字相关的操作
-                int CommonID;
-                CommonID = bll.AddContent(fieldtable, ConidInfo);
+                int CommonID = bll.AddContent(fieldtable, ConidInfo);
                 ///**Start 这段处理关键字和关键所在表 */
                 B_KeyWord bkey = new B_KeyWord();
                 if (!string.IsNullOrEmpty(KeyWordStr))
@@ -410,20 +409,18 @@ namespace EvreTix.WebSite.User.Content
                 ///**End添加到日志表*/
 
                 ///**Start 扣除金额会员相关操作 */
-                int nodeid = NodeID;
-                M_Node nodeinfo = bnode.GetNodeXML(nodeid);
-                M_UserInfo ui = UserInfo;
+                M_Node nodeinfo = bnode.GetNodeXML(NodeID);
                 //查看添加内容有没有每人消费积分
                 int temppoint = DataConverter.CLng(nodeinfo.AddPoint);
                 //查看添加内容有没有每人消费金额
                 double tempmoney = DataConverter.CLng(nodeinfo.AddMoney);
-                ui.UserPoint = ui.UserPoint - MoneyCount;
-                ui.UserPoint = ui.UserPoint - temppoint;
+                UserInfo.UserPoint = UserInfo.UserPoint - MoneyCount;
+                UserInfo.UserPoint = UserInfo.UserPoint - temppoint;
                 //扣除会员的账户余额
-                ui.Purse = ui.Purse - tempmoney; 
+                UserInfo.Purse = UserInfo.Purse - tempmoney; 
 
 
-                buser.UpDateUser(ui);
+                buser.UpDateUser(UserInfo);
 
                 //给管理员对应加相应的费用，原则是该栏目设置扣除上账户资料的
                 //前台发布信息时，在会员记录中直接扣除添加者资金，在系统设置中给管理员账户资金增加同等数额资金。
